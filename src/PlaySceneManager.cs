@@ -295,7 +295,8 @@ public class PlaySceneManager : MonoBehaviour
 
     void StartGameplay()
     {
-
+        cutLine.SetActive(true);
+        cutLineMax.SetActive(true);
     }
 
     void Update()

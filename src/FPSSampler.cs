@@ -1,0 +1,41 @@
+using UnityEngine;
+using App;
+
+/// <summary>
+/// Samples the frame rate; when a sample is below the minimum it turns itself off and raises
+/// "LowFPS" (the listener turns it on again when it wants another sample)
+/// </summary>
+public class FPSSampler : MonoBehaviour {
+
+	/// <summary>
+	/// Length of one sample in seconds
+	/// </summary>
+	[SerializeField]
+	private float sampleTime = 2f;
+
+	[SerializeField]
+	private float minFps = 30f;
+
+	private float elapsed;
+
+	private int frames;
+
+	private void OnEnable () {
+		elapsed = 0f;
+		frames = 0;
+	}
+
+	private void Update () {
+		elapsed += Time.deltaTime;
+		frames++;
+		if (elapsed >= sampleTime) {
+			bool low = frames / elapsed < minFps;
+			elapsed = 0f;
+			frames = 0;
+			if (low) {
+				enabled = false;
+				EventManager.TriggerEvent ("LowFPS");
+			}
+		}
+	}
+}
