@@ -1,0 +1,125 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayTests : Harness
+{
+    [Fact]
+    public void Level1IsPlayedFromTheStartToLevelComplete()
+    {
+        Program.Start();
+        var shown = Type("wait 4\nclick Play\nwait 2.6\nshow\ntap\nwait 2.75\ntap\nwait 4\nshow");
+        Assert.Contains("TutorialText: TAP WHEN THE BLADE IS GREEN", shown);
+        Assert.Contains("blade: Blade1 green", shown);
+        Assert.Contains("UnlockText: YOU UNLOCKED LEVEL 2", shown);
+        Assert.Equal(200, Psm.gameplayScore);
+        Assert.Equal(2, PlayerPrefs.GetInt("level"));
+        Assert.Equal(10, PlayerPrefs.GetInt("Diamonds"));
+        Assert.Contains("LevelBar/CurrentLevel: 2", Type("click NextLevel\nwait 1\nshow"));
+    }
+
+    [Fact]
+    public void TutorialStopsTheCameraAtX59UntilATap()
+    {
+        Play(1);
+        var camera = Camera.main.transform;
+        Engine.Run(1.5f);
+        Assert.True(Psm.tutorialPanel.activeSelf);
+        float stoppedAt = camera.position.x;
+        Assert.InRange(stoppedAt, 59f, 59.1f);
+        Engine.Run(3f);
+        Assert.Equal(stoppedAt, camera.position.x);
+        Assert.Equal(0, Psm.currScore);
+        Type("tap\nwait 0.5");
+        Assert.False(Psm.tutorialPanel.activeSelf);
+        Assert.True(camera.position.x > stoppedAt);
+        Assert.Equal(1, Psm.currScore);
+    }
+
+    [Fact]
+    public void AMissOnLevel2RewindsByItselfToTheLastCutWithTheFullWidth()
+    {
+        Play(2);
+        CutBeforeLine(0.5f);
+        CutBeforeLine(2f);
+        float lastCut = Blade.previousCutPos;
+        Miss();
+        Assert.True(Psm.inRewind);
+        Engine.Run(1.05f);
+        Assert.False(Psm.inRewind);
+        Assert.Equal(10f, Blade.widthLeft);
+        Assert.InRange(Blade.transform.position.x, lastCut, lastCut + 0.2f);
+        Assert.Equal(2, Psm.currScore);
+        Assert.False(Psm.gameOver);
+    }
+
+    [Fact]
+    public void OnlyCutsUpTo1Point3BeforeTheLineArePerfect()
+    {
+        Play(3, 2);
+        CutBeforeLine(1.2f);
+        Assert.Equal(100, Psm.gameplayScore);
+        Assert.Equal(10f, Blade.widthLeft);
+        CutBeforeLine(1.5f);
+        Assert.Equal(185, Psm.gameplayScore);
+        Assert.Equal(8.5f, Blade.widthLeft, 3);
+        Engine.Run(0.2f);
+        Assert.Equal(1f, Psm.goodText.GetComponent<UnityEngine.UI.Text>().color.a);
+    }
+
+    [Fact]
+    public void AShortCutLeavesAtLeast1Point5OfWidth()
+    {
+        Play(3, 2);
+        CutAt(Blade.previousCutPos + 0.5f);
+        Assert.Equal(1.5f, Blade.widthLeft);
+        Assert.Equal(5, Psm.gameplayScore);
+    }
+
+    [Fact]
+    public void FivePerfectsInARowSizeUpBy7PercentUpTo10()
+    {
+        Play(3, 2);
+        CutBeforeLine(3f);
+        for (int i = 0; i < 4; i++)
+            CutBeforeLine(0.5f);
+        Assert.Equal(7f, Blade.widthLeft, 3);
+        CutBeforeLine(0.5f);
+        Assert.Equal(7.49f, Blade.widthLeft, 3);
+        Assert.Equal(1, Gm.sizeUpCount);
+        while (Blade.widthLeft < 10f)
+            CutBeforeLine(0.5f);
+        int sizeUps = Gm.sizeUpCount;
+        CutBeforeLine(0.5f);
+        Assert.Equal(10f, Blade.widthLeft);
+        Assert.Equal(sizeUps, Gm.sizeUpCount);
+    }
+
+    [Fact]
+    public void DiamondPickupsEvery7thPlatformPayOnlyOnAPerfectCut()
+    {
+        Play(3, 2);
+        for (int i = 0; i < 6; i++)
+            CutBeforeLine(0.5f);
+        Assert.True(Psm.diamondPickup.activeSelf);
+        CutBeforeLine(2f);
+        Assert.Equal(0, Psm.diamonds);
+        for (int i = 0; i < 7; i++)
+            CutBeforeLine(0.5f);
+        Assert.Equal(1, Psm.diamonds);
+    }
+
+    [Fact]
+    public void PerfectStreaksOf10And25GiveSkins6And14()
+    {
+        Play(3, 2);
+        for (int i = 0; i < 10; i++)
+            CutBeforeLine(0.5f);
+        Assert.True(Gm.PlayerOwnsKnife("6"));
+        Assert.False(Gm.PlayerOwnsKnife("14"));
+        for (int i = 0; i < 15; i++)
+            CutBeforeLine(0.5f);
+        Assert.True(Gm.PlayerOwnsKnife("14"));
+        Assert.Equal(25, Gm.bestPerfectsInARow);
+    }
+}
