@@ -123,3 +123,28 @@ public class PlayTests : Harness
         Assert.Equal(25, Gm.bestPerfectsInARow);
     }
 }
+
+public class PlaySkinTests : Harness
+{
+    [Fact]
+    public void SizeUps300And600AndRoundScores4800And9600GiveSkins()
+    {
+        Play(3, 2, ("sizeUpCount", 299));
+        CutBeforeLine(3f);
+        for (int i = 0; i < 5; i++)
+            CutBeforeLine(0.5f);
+        Assert.True(Gm.PlayerOwnsKnife("12"));
+        Gm.sizeUpCount = 599;
+        for (int i = 0; i < 5; i++)
+            CutBeforeLine(0.5f);
+        Assert.True(Gm.PlayerOwnsKnife("18"));
+        Assert.False(Gm.PlayerOwnsKnife("2"));
+        Psm.gameplayScore = 4750;
+        CutBeforeLine(0.5f);
+        Assert.True(Gm.PlayerOwnsKnife("2"));
+        Assert.False(Gm.PlayerOwnsKnife("10"));
+        Psm.gameplayScore = 9550;
+        CutBeforeLine(0.5f);
+        Assert.True(Gm.PlayerOwnsKnife("10"));
+    }
+}
