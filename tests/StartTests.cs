@@ -7,7 +7,7 @@ public class StartTests : Harness
     public void SplashFadesWithItsSoundThenLoadsTheMainMenuAtAbout3Point5Seconds()
     {
         Program.Start();
-        Assert.Contains("scene: Splash", Type("wait 3.3\nshow"));
+        Assert.Contains("scene: Splash", Type("wait 3.4\nshow"));
         var logo = GameObject.Find("Logo");
         Assert.Equal("diamondSfx", logo.GetComponent<AudioSource>().lastPlayed.name);
         Assert.True(logo.GetComponent<SplashLogoAnimation>().loadingBg.color.a > 0.5f);
