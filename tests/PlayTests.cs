@@ -84,6 +84,8 @@ public class PlayTests : Harness
         for (int i = 0; i < 4; i++)
             CutBeforeLine(0.5f);
         Assert.Equal(7f, Blade.widthLeft, 3);
+        Assert.Equal("perfectSfx4", Camera.main.GetComponent<AudioSource>().lastPlayed.name);
+        Assert.True(Blade.transform.parent.Find("Trails/3").gameObject.activeSelf);
         CutBeforeLine(0.5f);
         Assert.Equal(7.49f, Blade.widthLeft, 3);
         Assert.Equal(1, Gm.sizeUpCount);

@@ -26,11 +26,7 @@ namespace GoogleMobileAds.Api
 
     public class CustomNativeEventArgs : EventArgs { }
 
-    public class Reward : EventArgs
-    {
-        public string Type;
-        public double Amount;
-    }
+    public class Reward : EventArgs { }
 
     public abstract class FullScreenAd
     {
@@ -78,6 +74,6 @@ namespace GoogleMobileAds.Api
 
         public RewardedAd(string adUnitId) : base(adUnitId) { }
 
-        protected override void Played() => OnUserEarnedReward?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+        protected override void Played() => OnUserEarnedReward?.Invoke(this, new Reward());
     }
 }

@@ -68,7 +68,7 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
     }
 
-    public enum KeyCode { None, Space, Escape }
+    public enum KeyCode { Space, Escape }
 
     public static class Input
     {
