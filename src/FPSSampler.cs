@@ -29,10 +29,11 @@ public class FPSSampler : MonoBehaviour {
 		elapsed += Time.deltaTime;
 		frames++;
 		if (elapsed >= sampleTime) {
-			bool low = frames / elapsed < minFps;
+			float fps = frames / elapsed;
 			elapsed = 0f;
 			frames = 0;
-			if (low) {
+			if (fps < minFps) {
+				Debug.Log ("LowFPS: " + Mathf.RoundToInt (fps) + " frames a second");
 				enabled = false;
 				EventManager.TriggerEvent ("LowFPS");
 			}
