@@ -24,8 +24,7 @@ public class AdsTests : Harness
     public void SkippingTheRewindOrWaiting5SecondsEndsTheRound()
     {
         Play(3);
-        Miss();
-        Type("click Skip");
+        EndRound();
         Assert.True(Psm.gameOver);
         Play(3);
         Miss();
@@ -51,8 +50,8 @@ public class AdsTests : Harness
         Play(3, 1, ("Diamonds", 5));
         PlayerPrefs.SetString("missionSizeUpAvailableTime", System.DateTime.Now.AddMinutes(20).ToString("yyyy-MM-dd HH:mm:ss"));
         Gm.missionSizeUpAvailableTime = PlayerPrefs.GetString("missionSizeUpAvailableTime");
-        Miss();
-        Type("click Skip\nclick AdForDiamonds\nwait 0.1");
+        EndRound();
+        Type("click AdForDiamonds\nwait 0.1");
         Assert.Equal(25, PlayerPrefs.GetInt("Diamonds"));
         Assert.Equal("25", Psm.gameOverDiamondsText.text);
         Type("click Missions\nclick SizeUpMission/UnlockButton\nwait 0.1");
@@ -66,8 +65,7 @@ public class AdsTests : Harness
         for (int round = 1; round <= 3; round++)
         {
             Play(3, 1, ("weakGamesCounter", Gm ? Gm.weakGamesCounter : 0));
-            Miss();
-            Type("click Skip");
+            EndRound();
             Assert.Equal(round == 3, log.ToString().Contains("[ads] interstitial shown"));
         }
         Assert.Equal(0, PlayerPrefs.GetInt("weakGamesCounter"));
@@ -84,8 +82,7 @@ public class AdsTests : Harness
         Assert.DoesNotContain("[ads] interstitial shown", log.ToString());
         Gm.SetNoAds(1);
         Play(3);
-        Miss();
-        Type("click Skip");
+        EndRound();
         Assert.DoesNotContain("[ads] interstitial shown", log.ToString());
     }
 }

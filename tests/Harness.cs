@@ -72,6 +72,13 @@ public abstract class Harness
 
     protected void Miss() => CutAt(Blade.previousCutPos + Blade.widthLeft + 1);
 
+    /// <summary>A miss on level 3 or later, with the rewind offer skipped: the game over screen.</summary>
+    protected void EndRound()
+    {
+        Miss();
+        Type("click Skip");
+    }
+
     /// <summary>Typed commands, one a line, as the start reads them; returns all that was printed.</summary>
     protected string Type(string commands)
     {

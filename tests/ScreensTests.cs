@@ -4,12 +4,6 @@ using Xunit;
 
 public class ScreensTests : Harness
 {
-    void EndRound()
-    {
-        Miss();
-        Type("click Skip");
-    }
-
     [Fact]
     public void GameOverShowsTheRoundAndKeepsTopScoreTotalsAndDiamonds()
     {

@@ -9,8 +9,8 @@ public class StoreTests : Harness
     public void TheUnpaidStoreLeavesAdsOnAndSaysThePurchaseFailed()
     {
         Play(3);
-        Miss();
-        var shown = Type("click Skip\nclick NoAds\nclick Restore");
+        EndRound();
+        var shown = Type("click NoAds\nclick Restore");
         Assert.Contains("Purchase failed: noads, PaymentDeclined", shown);
         Assert.Contains("Restore failed: no purchase found", shown);
         Assert.Equal(0, Gm.noads);
@@ -22,8 +22,7 @@ public class StoreTests : Harness
     {
         StandInStore.Pays = true;
         Play(3, 1, ("weakGamesCounter", 5));
-        Miss();
-        Type("click Skip");
+        EndRound();
         var levelText = GameObject.Find("GameOverScreen/LevelText").GetComponent<Text>();
         levelText.text = "";
         Type("click NoAds");
@@ -36,8 +35,7 @@ public class StoreTests : Harness
             CutBeforeLine(0.5f);
         Assert.Equal(2, Psm.diamonds);
         log.GetStringBuilder().Clear();
-        Miss();
-        Type("click Skip");
+        EndRound();
         Assert.DoesNotContain("[ads] interstitial shown", log.ToString());
     }
 
@@ -46,8 +44,8 @@ public class StoreTests : Harness
     {
         StandInStore.Pays = true;
         Play(3);
-        Miss();
-        Type("click Skip\nclick Restore");
+        EndRound();
+        Type("click Restore");
         Assert.Equal(1, Gm.noads);
     }
 }
