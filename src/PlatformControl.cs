@@ -24,10 +24,11 @@ public class PlatformControl : MonoBehaviour {
 	public float currPlatformXPos;
 
 	/// <summary>
-	/// Platforms laid at the start; ShiftPlatforms moves the last 23
+	/// Platforms laid at the start: the 4 before play plus the 23 that ShiftPlatforms moves, so that
+	/// the first of those 23 is the platform being cut
 	/// </summary>
 	[SerializeField]
-	private int initialPlatformCount = 23;
+	private int initialPlatformCount = 27;
 
 	[SerializeField]
 	private float platformWidth = 10f;

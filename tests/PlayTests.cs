@@ -63,6 +63,10 @@ public class PlayTests : Harness
         CutBeforeLine(1.5f);
         Assert.Equal(185, Psm.gameplayScore);
         Assert.Equal(8.5f, Blade.widthLeft, 3);
+        var platform = Blade.currentPlatform.transform;
+        Assert.Equal(Blade.previousCutPos, platform.position.x - platform.localScale.x / 2f, 3);
+        Assert.Equal(Blade.widthLeft, platform.localScale.x, 3);
+        Assert.InRange(Blade.previousCutPos + Blade.widthLeft - Blade.s_sp.maxCutLine.transform.position.x, 0f, 1.3f);
         Engine.Run(0.2f);
         Assert.Equal(1f, Psm.goodText.GetComponent<UnityEngine.UI.Text>().color.a);
     }

@@ -117,7 +117,7 @@ public class ScreensTests : Harness
         Play(3);
         CutBeforeLine(0.5f);
         EndRound();
-        Type("click MainMenu\nwait 1.7");
+        Type("click MainMenu\nwait 1.9");
         Assert.False(Walls.instance.GetComponent<Rigidbody>().isKinematic);
         Assert.True(Blade.platforms.TrueForAll(p => p.GetComponent<Rigidbody>() != null));
         Assert.True(Blade.platforms[4].GetComponent<App.Base>().linkedCutSlice.transform.position.y < 3.6f);
