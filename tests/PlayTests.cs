@@ -93,7 +93,7 @@ public class PlayTests : Harness
         CutBeforeLine(0.5f);
         Assert.Equal(7.49f, Blade.widthLeft, 3);
         Assert.Equal(1, Gm.sizeUpCount);
-        while (Blade.widthLeft < 10f)
+        for (int i = 0; i < 30 && Blade.widthLeft < 10f; i++)
             CutBeforeLine(0.5f);
         int sizeUps = Gm.sizeUpCount;
         CutBeforeLine(0.5f);

@@ -90,8 +90,9 @@ public class ScreensTests : Harness
         Play(3);
         Assert.False(Gm.soundOn);
         var swing = Blade.transform.parent.GetComponent<TrailSinMovement>();
-        while (!swing.knifegreen)
+        for (int frame = 0; frame < 300 && !swing.knifegreen; frame++)
             Engine.Step();
+        Assert.True(swing.knifegreen);
         Assert.DoesNotContain("[haptic]", Type("tap"));
         Gm.vibrationOn = true;
         Blade.addedSpeed = false;

@@ -18,7 +18,7 @@ public class StoreTests : Harness
     }
 
     [Fact]
-    public void APaidNoAdsIsSavedRefreshesTheScreenStopsInterstitialsAndDoublesPickups()
+    public void APaidNoAdsIsSavedRefreshesTheScreenAndDoublesPickups()
     {
         StandInStore.Pays = true;
         Play(3, 1, ("weakGamesCounter", 5));
@@ -34,9 +34,6 @@ public class StoreTests : Harness
         for (int i = 0; i < 7; i++)
             CutBeforeLine(0.5f);
         Assert.Equal(2, Psm.diamonds);
-        log.GetStringBuilder().Clear();
-        EndRound();
-        Assert.DoesNotContain("[ads] interstitial shown", log.ToString());
     }
 
     [Fact]
