@@ -12,12 +12,9 @@ public class CutSliceControl : MonoBehaviour {
 	private GameObject perfectMark;
 
 	/// <summary>
-	/// Perfect cuts in a row when this slice was cut, 0 after a plain cut
+	/// Shows the perfect mark when the slice was cut in a perfect streak (count > 0)
 	/// </summary>
-	public int perfectCutCount;
-
 	public void SetPerfectCut (int count) {
-		perfectCutCount = count;
 		perfectMark.SetActive (count > 0);
 	}
 }

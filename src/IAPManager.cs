@@ -17,11 +17,9 @@ public class IAPManager : MonoBehaviour, IStoreListener {
 	private IExtensionProvider storeExtensions;
 
 	private void Start () {
-		if (storeController == null) {
-			ConfigurationBuilder builder = ConfigurationBuilder.Instance (StandardPurchasingModule.Instance ());
-			builder.AddProduct (NoAdsProductId, ProductType.NonConsumable);
-			UnityPurchasing.Initialize (this, builder);
-		}
+		ConfigurationBuilder builder = ConfigurationBuilder.Instance (StandardPurchasingModule.Instance ());
+		builder.AddProduct (NoAdsProductId, ProductType.NonConsumable);
+		UnityPurchasing.Initialize (this, builder);
 	}
 
 	/// <summary>

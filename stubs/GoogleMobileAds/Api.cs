@@ -33,7 +33,6 @@ namespace GoogleMobileAds.Api
         readonly string adUnitId;
         bool loaded;
 
-        public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdClosed;
 
@@ -42,9 +41,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request)
         {
             loaded = !AdNetwork.NoFill;
-            if (loaded)
-                OnAdLoaded?.Invoke(this, EventArgs.Empty);
-            else
+            if (!loaded)
                 OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
         }
 
