@@ -11,9 +11,6 @@ public class CutSliceControl : MonoBehaviour {
 	[SerializeField]
 	private GameObject perfectMark;
 
-	/// <summary>
-	/// Shows the perfect mark when the slice was cut in a perfect streak (count > 0)
-	/// </summary>
 	public void SetPerfectCut (int count) {
 		perfectMark.SetActive (count > 0);
 	}
