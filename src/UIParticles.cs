@@ -54,9 +54,7 @@ public class UIParticles : MonoBehaviour {
 	/// Gives a star back to the pool
 	/// </summary>
 	public void Free (StarParticle particle) {
-		if (!freeParticles.Contains (particle)) {
-			freeParticles.Add (particle);
-		}
+		freeParticles.Add (particle);
 	}
 
 	private void NextParticle () {

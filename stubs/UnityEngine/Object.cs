@@ -120,8 +120,7 @@ namespace UnityEngine
         }
 
         /// <summary>An active object by name, or by a path of names from its root ("A/B").</summary>
-        public static GameObject Find(string name) =>
-            Engine.Live().FirstOrDefault(g => g.activeInHierarchy && (g.name == name || g.transform.Path().EndsWith("/" + name)));
+        public static GameObject Find(string name) => Engine.Named(name).FirstOrDefault();
 
         public static GameObject FindGameObjectWithTag(string tag) => Engine.Live().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
     }

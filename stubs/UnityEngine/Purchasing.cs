@@ -14,7 +14,6 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id;
-        public ProductType type;
     }
 
     public class Product
@@ -67,7 +66,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new Product { definition = new ProductDefinition { id = id, type = type } });
+            products.Add(new Product { definition = new ProductDefinition { id = id } });
             return this;
         }
     }
@@ -102,7 +101,7 @@ namespace UnityEngine.Purchasing
         public void RestoreTransactions(Action<bool> callback)
         {
             if (Pays)
-                foreach (var product in products.FindAll(p => p.definition.type == ProductType.NonConsumable))
+                foreach (var product in products)
                     listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
             callback(Pays);
         }
