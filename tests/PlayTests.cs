@@ -27,7 +27,11 @@ public class PlayTests : Harness
         Assert.True(Psm.tutorialPanel.activeSelf);
         float stoppedAt = camera.position.x;
         Assert.InRange(stoppedAt, 59f, 59.1f);
-        Engine.Run(3f);
+        var tapHand = Psm.tutorialPanel.transform.Find("TapHand").GetComponent<UnityEngine.UI.Image>();
+        var sprites = Enumerable.Range(0, 5).Select(_ => { var name = tapHand.sprite.name; Engine.Run(0.25f); return name; }).ToList();
+        Assert.Equal(2, sprites.Distinct().Count());
+        Assert.True(sprites.Zip(sprites.Skip(1)).Count(pair => pair.First != pair.Second) >= 2);
+        Engine.Run(1.75f);
         Assert.Equal(stoppedAt, camera.position.x);
         Assert.Equal(0, Psm.currScore);
         Type("tap\nwait 0.5");
