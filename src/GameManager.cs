@@ -520,9 +520,8 @@ public class GameManager : MonoBehaviour {
 	public void AddKnife (string id) {
 		if (!instance.PlayerOwnsKnife (id)) {
 			instance.SetGotKnife (1);
-			// The joined array already starts with "1", so the saved string starts with "1" too;
-			// reloading prepends another "1", making duplicates that PlayerOwnsKnife tolerates.
-			PlayerPrefs.SetString ("AvailableKnifes", String.Join (",", availableKnifes) + "," + id);
+			// The saved list leaves out knife "1", which loading prepends.
+			PlayerPrefs.SetString ("AvailableKnifes", (PlayerPrefs.GetString ("AvailableKnifes").Length > 0 ? PlayerPrefs.GetString ("AvailableKnifes") + "," : "") + id);
 			// Rebuilt from the stored string rather than appended in memory, so the array matches
 			// exactly what the next InitGame will load.
 			availableKnifes = (PlayerPrefs.GetString ("AvailableKnifes").Length > 0 ? "1," + PlayerPrefs.GetString ("AvailableKnifes") : "1").Split (',');

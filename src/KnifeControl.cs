@@ -359,8 +359,8 @@ public class KnifeControl : MonoBehaviour {
 
 			if (!endLevel) {
 				// A perfect cut snaps the next start to the exact edge, so rounding does not build
-				// up; otherwise the blade position is used.
-				previousCutPos = (perfectCut) ? previousCutPos + widthLeft : transform.position.x;
+				// up; otherwise the next start is the end of the slice, at least 1.5 on.
+				previousCutPos = (perfectCut) ? previousCutPos + widthLeft : previousCutPos + cutLength;
 				SetNextTarget(perfectCut);
 				PlatformControl.instance.SpawnNewPlatform();
 				// Advance by the current width so new platforms line up with the cuts.

@@ -303,7 +303,11 @@ public class PlaySceneManager : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            GameOver();
+            // A round already ended by a game over or a level complete is saved once only.
+            if (!gameOver)
+            {
+                GameOver();
+            }
             SceneManager.LoadScene("MainMenu");
         }
 
@@ -673,6 +677,7 @@ public class PlaySceneManager : MonoBehaviour
         // unlocked level number.
         GameManager.instance.IncreaseLevel();
         
+        gameOver = true;
         GameOverPlayerLogic();
 
         UIParticles.instance.StopUIParticles();
@@ -930,7 +935,7 @@ public class PlaySceneManager : MonoBehaviour
 
         // The colour is saved only when the fade finishes. A fade interrupted by a new
         // ChangeBgColor call never stores its target.
-        GameManager.instance.SetLastBgColor(toColorStr);
+        GameManager.instance.SetLastBgColor(GameManager.instance.GetBackground(toColorStr));
     }
 
     public void ToggleSettingsPanel()

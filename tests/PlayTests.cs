@@ -8,7 +8,10 @@ public class PlayTests : Harness
     public void Level1IsPlayedFromTheStartToLevelComplete()
     {
         Program.Start();
-        var shown = Type("wait 4\nclick Play\nwait 2.6\nshow\ntap\nwait 2.75\ntap\nwait 4\nshow");
+        Type("wait 4\nclick Play\nwait 2.6");
+        foreach (var star in UIParticles.instance.particles)
+            Assert.InRange(star.GetComponent<RectTransform>().anchoredPosition.x, -150f, 150f);
+        var shown = Type("show\ntap\nwait 2.75\ntap\nwait 4\nshow");
         Assert.Contains("TutorialText: TAP WHEN THE BLADE IS GREEN", shown);
         Assert.Contains("blade: Blade1 green", shown);
         Assert.Contains("UnlockText: YOU UNLOCKED LEVEL 2", shown);

@@ -133,6 +133,19 @@ public class ScreensTests : Harness
         CutBeforeLine(0.5f);
         Assert.Contains("scene: MainMenu", Type("key Escape\nwait 0.1\nshow"));
         Assert.Equal(100, PlayerPrefs.GetInt("totalScore"));
+        Play(3);
+        CutBeforeLine(0.5f);
+        EndRound();
+        Type("key Escape\nwait 0.1");
+        Assert.Equal(200, PlayerPrefs.GetInt("totalScore"));
+        Play(3);
+        for (int i = 0; i < 10 && Gm.level == 3; i++)
+            CutBeforeLine(0.5f);
+        Assert.Contains("UnlockText: YOU UNLOCKED LEVEL 4", Type("show"));
+        int totalScore = PlayerPrefs.GetInt("totalScore"), diamonds = PlayerPrefs.GetInt("Diamonds");
+        Type("key Escape\nwait 0.1");
+        Assert.Equal(totalScore, PlayerPrefs.GetInt("totalScore"));
+        Assert.Equal(diamonds, PlayerPrefs.GetInt("Diamonds"));
     }
 
     [Fact]

@@ -21,8 +21,8 @@ namespace App
 		}
 
 		/// <summary>
-		/// Moves to a random sector and a random point within half its size around that sector's
-		/// anchoredPosition. sectors must not be empty, and Random.Range with ints excludes the
+		/// Moves into a random sector, at a random point within half its size around the sector's
+		/// centre. sectors must not be empty, and Random.Range with ints excludes the
 		/// upper bound, so the index is valid.
 		/// </summary>
 		public void FadeOnce()
@@ -31,7 +31,7 @@ namespace App
 			var width = sectors[randomIndex].sizeDelta.x / 2;
 			var height = sectors[randomIndex].sizeDelta.y / 2;
 			GetComponent<RectTransform>().SetParent(sectors[randomIndex]);
-			GetComponent<RectTransform>().anchoredPosition = new Vector2(Random.Range(sectors[randomIndex].anchoredPosition.x - width, width + sectors[randomIndex].anchoredPosition.x),Random.Range(sectors[randomIndex].anchoredPosition.y - height, height + sectors[randomIndex].anchoredPosition.y));
+			GetComponent<RectTransform>().anchoredPosition = new Vector2(Random.Range(-width, width),Random.Range(-height, height));
 
 			// Stopping by name only works because the coroutine is started by the same string, so
 			// an earlier fade is cut off before restarting from alpha 0.
