@@ -358,9 +358,9 @@ public class KnifeControl : MonoBehaviour {
 			s_psm.currentWallForSlice.transform.position = new Vector3(s_psm.currentWallForSlice.transform.position.x + cutLength, s_psm.currentWallForSlice.transform.position.y, s_psm.currentWallForSlice.transform.position.z);
 
 			if (!endLevel) {
-				// A perfect cut snaps the next start to the exact edge, so rounding does not build
-				// up; otherwise the next start is the end of the slice, at least 1.5 on.
-				previousCutPos = (perfectCut) ? previousCutPos + widthLeft : previousCutPos + cutLength;
+				// The next start is the end of the slice, where the wall now stands: the exact edge
+				// after a perfect cut, so rounding does not build up, and at least 1.5 on otherwise.
+				previousCutPos = previousCutPos + cutLength;
 				SetNextTarget(perfectCut);
 				PlatformControl.instance.SpawnNewPlatform();
 				// Advance by the current width so new platforms line up with the cuts.
