@@ -244,7 +244,7 @@ public class PlaySceneManager : MonoBehaviour
             }
         });
 
-        AnalyticsEvent.LevelStart(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, (IDictionary<string, object>)null);
+        AnalyticsEvent.LevelStart(SceneManager.GetActiveScene().name, null);
 
         // The stored low-FPS level is reapplied on every scene start. Level 2 needs both steps,
         // because LowFPS2 alone leaves post-processing on.
@@ -393,7 +393,7 @@ public class PlaySceneManager : MonoBehaviour
         {
             eventParameters.Add("gameLengthStr", "long");
         }
-        AnalyticsEvent.LevelComplete(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, eventParameters);
+        AnalyticsEvent.LevelComplete(SceneManager.GetActiveScene().name, eventParameters);
 
         PlayerPrefs.Save();
     }
@@ -751,7 +751,7 @@ public class PlaySceneManager : MonoBehaviour
 
         // This equals 1.5 seconds for any non-zero platform count. For example, 6 * (1.5 / 6) =
         // 1.5, so tear-down always gets the same wait however many platforms there are.
-        yield return new WaitForSeconds((float)PlatformControl.instance.s_kc.platforms.Count * (1.5f / (float)PlatformControl.instance.s_kc.platforms.Count));
+        yield return new WaitForSeconds(PlatformControl.instance.s_kc.platforms.Count * (1.5f / PlatformControl.instance.s_kc.platforms.Count));
 
         Walls.instance.GetComponent<ConstantForce>().enabled = true;
         Walls.instance.GetComponent<Rigidbody>().useGravity = true;
@@ -876,7 +876,7 @@ public class PlaySceneManager : MonoBehaviour
         var percentageComplete = 0f;
         // scoreText must always hold a plain integer, because it is parsed as the start value.
         int fromCount = Convert.ToInt32(scoreText.text);
-        int toCount = (int)gameplayScore;
+        int toCount = gameplayScore;
         while (percentageComplete < 1f)
         {
             
