@@ -9,8 +9,7 @@ using MoreMountains.NiceVibrations;
 /// </summary>
 public class KnifeControl : MonoBehaviour {
 	[System.NonSerialized]
-	public List<GameObject>
-	slices = new List<GameObject>();
+	public List<GameObject> slices = new List<GameObject>();
 	public List<GameObject> platforms = new List<GameObject>();
 
 	[SerializeField]
@@ -359,7 +358,7 @@ public class KnifeControl : MonoBehaviour {
 
 			if (!endLevel) {
 				// The next start is the end of the slice, where the wall now stands: the exact edge
-				// after a perfect cut, so rounding does not build up, and at least 1.5 on otherwise.
+				// after a perfect cut, so rounding does not build up, and at least 1.5 further on otherwise.
 				previousCutPos = previousCutPos + cutLength;
 				SetNextTarget(perfectCut);
 				PlatformControl.instance.SpawnNewPlatform();
