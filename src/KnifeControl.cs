@@ -358,7 +358,8 @@ public class KnifeControl : MonoBehaviour {
 
 			if (!endLevel) {
 				// The next start is the end of the slice, where the wall now stands: the exact edge
-				// after a perfect cut, so rounding does not build up, and at least 1.5 further on otherwise.
+				// after a perfect cut, so rounding does not build up, and at least 1.5 further on
+				// otherwise.
 				previousCutPos = previousCutPos + cutLength;
 				SetNextTarget(perfectCut);
 				PlatformControl.instance.SpawnNewPlatform();
